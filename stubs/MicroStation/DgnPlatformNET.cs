@@ -62,9 +62,8 @@ namespace Bentley.DgnPlatformNET.DgnEC
 
     public class FindInstancesScope
     {
-        private DgnFile file;
-        public static FindInstancesScope CreateScope(DgnFile file, FindInstancesScopeOption option) { return new FindInstancesScope { file = file }; }
-        internal DgnFile File { get { return file; } }
+        public static FindInstancesScope CreateScope(DgnFile file, FindInstancesScopeOption option) { return new FindInstancesScope { File = file }; }
+        internal DgnFile File { get; private set; }
     }
 
     /// <summary>
@@ -104,7 +103,7 @@ namespace Bentley.DgnPlatformNET.DgnEC
 
 namespace Bentley.ECObjects
 {
-    public enum SchemaMatchType { Exact, LatestCompatible }
+    public enum SchemaMatchType { LatestCompatible }
 }
 
 namespace Bentley.ECObjects.Schema

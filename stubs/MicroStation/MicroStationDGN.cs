@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Bentley.Interop.MicroStationDGN
 {
-    public enum MsdDrawingMode { msdDrawingModeNormal = 0, msdDrawingModeTemporary = 3 }
+    public enum MsdDrawingMode { msdDrawingModeNormal = 0 }
     public enum MsdFillMode { msdFillModeNotFilled = 0 }
 
     public struct Point3d
