@@ -247,7 +247,7 @@ namespace EvraZo.ViewModels
         /// Command properties: used in the MainWindow.xaml to bind the ICommands------------------------------------------------------
         public void PlaceSealCommandMethod()
         {
-            ComApp.CommandState.StartPrimitive(new placeCellPrimitiveClass(isEngSeal, isSurvSeal, isLandArchSeal, selTitle, strSubTitle, strName1, strName2 , strName3, strLicenseNo, double.Parse(strScale), strPlacementLocation) as IPrimitiveCommandEvents, false);
+            ComApp.CommandState.StartPrimitive(new placeCellPrimitiveClass(isEngSeal, isSurvSeal, isLandArchSeal, selTitle, strSubTitle, strName1, strName2 , strName3, strLicenseNo, double.Parse(strScale), strPlacementLocation), false);
         }
         public ICommand PlaceSealCommand { get; private set; }
         public bool canPlaceSealCommand
@@ -281,7 +281,7 @@ namespace EvraZo.ViewModels
             // Otherwise the primitive is never started and the user only gets a message box.
             if (hasSignatureItemType() == true)
             {
-                ComApp.CommandState.StartPrimitive(new placeSignaturePrimitiveClass(strTitle1Signature, strTitle2Signature) as IPrimitiveCommandEvents, false);
+                ComApp.CommandState.StartPrimitive(new placeSignaturePrimitiveClass(strTitle1Signature, strTitle2Signature), false);
             }
             else
             {

@@ -180,7 +180,7 @@ namespace EvraZo.Tests
             PutInstance(PutSignatureSchema("SOLRIMEX_Signature_Sheet")[0], MSElementType.CellHeader, model, model);
             Assert.True(vm.hasSignatureItemType());
             // As PlaceSignatureCommandMethod starts it; that method needs WPF for its message box.
-            ComApp.CommandState.StartPrimitive(new placeSignaturePrimitiveClass("CHIEF ENGINEER", "DATE") as IPrimitiveCommandEvents, false);
+            ComApp.CommandState.StartPrimitive(new placeSignaturePrimitiveClass("CHIEF ENGINEER", "DATE"), false);
             CellElement block = DataPoint(5, 5);
 
             Assert.Equal("SignatureField", block.Name);
